@@ -499,7 +499,12 @@ namespace _welvoDor
         {
             TextReader tr = new StreamReader(new FileStream(filename, FileMode.Open));
 
-            return null;
+            ArrayList alLines = new ArrayList();
+            string sLine;
+            while ((sLine = tr.ReadLine()) != null) alLines.Add(sLine);
+            tr.Close();
+
+            return (string[])alLines.ToArray(typeof(string));
         }
 
         /// <summary>

@@ -136,6 +136,8 @@ namespace _welvoDor
                             }
                         }
                     frmProgressBar.progressBar1.PerformStep();  //Increment progress bar
+                    // Lets the progress form's button run KillCalcs between contacts.
+                    Application.DoEvents();
                     // Saves each contact after all of its fields are set, so a cancel mid-contact
                     // still saves the fields already changed.
                     cCurrentContactRecords[i].Update();
@@ -174,7 +176,7 @@ namespace _welvoDor
                     {
                     // Birth months July to December land at 71 years minus 6 months and January to
                     // June at 70 years plus 6 months, so each case is half a year past the 70th
-                    // birthday. For example 1950-08-15 gives 2020-02-15 and 1950-03-10 gives
+                    // birthday. For example 1950-08-15 gives 2021-02-15 and 1950-03-10 gives
                     // 2020-09-10.
                     contactBDate = contactBDate.AddYears(71);
                     contactBDate = contactBDate.AddMonths(-6);

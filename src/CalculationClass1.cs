@@ -100,8 +100,9 @@ namespace _welvoDor
         public static ArrayList GetPolicyCVFields(ActApplication ActApp)
         {
             // A policy field that cannot be resolved is skipped, so the list may hold fewer than
-            // ten descriptors. Each call appends to the same static list, so a second call adds
+            // ten descriptors. The static list is cleared first, so a second call does not add
             // every field again.
+            cfdPolicyCV.Clear();
             foreach (string s in spFieldName)
             {
                 try

@@ -11,10 +11,6 @@ using Act.Framework.Lookups;
 
 using FormsClass;
 
-using CustomFunctions;
-
-using actSharedClass;
-
 namespace _welvoDor
 {
     public class LookupsClass1

@@ -29,7 +29,7 @@ namespace _welvoDor
 		static public Act.Framework.Contacts.ContactFieldDescriptor sMiddle = null;
 		static public Act.Framework.Contacts.ContactFieldDescriptor sFirst = null;
 		static public Act.Framework.Contacts.ContactFieldDescriptor sLast = null;
-		static public Act.Framework.Contacts.ContactFieldDescriptor spouseSalutationField = null;
+		static public Act.Framework.Contacts.ContactFieldDescriptor sSal = null;
 		static public Act.Framework.Contacts.ContactFieldDescriptor cfdPrefMail = null;
 		static public Act.Framework.Contacts.ContactFieldDescriptor cfdPrefUpdate = null;
 		static ContactFieldDescriptor labelMemo = null;
@@ -433,7 +433,7 @@ namespace _welvoDor
 			catch{}
 			try
 			{
-				spouseSalutationField = ActApp.ActFramework.Contacts.GetContactFieldDescriptor("CUST_ContactsTable2_043854.CUST_1SalutationSpouse_025449013", true);
+				sSal = ActApp.ActFramework.Contacts.GetContactFieldDescriptor("CUST_ContactsTable2_043854.CUST_1SalutationSpouse_025449013", true);
 			}
 			catch{}
 			try

@@ -1,0 +1,95 @@
+using System;
+using System.Windows.Forms;
+using System.Drawing;
+using System.ComponentModel;
+
+namespace FormsClass
+{
+	/// <summary>
+	/// Asks for the text that the last name lookup searches for. label1 names the fields; OK
+	/// returns OK and Cancel returns Cancel.
+	/// </summary>
+	public class RALVARIALookupForm : System.Windows.Forms.Form
+	{
+		public Label label1;
+		public TextBox textBox1;
+		public Button button1;
+		public Button button2;
+		private System.ComponentModel.Container components = null;
+
+		public RALVARIALookupForm()
+		{
+			InitializeComponent();
+		}
+
+		protected override void Dispose( bool disposing )
+		{
+			if( disposing )
+			{
+				if(components != null)
+				{
+					components.Dispose();
+				}
+			}
+			base.Dispose( disposing );
+		}
+
+		private void InitializeComponent()
+		{
+			this.label1 = new System.Windows.Forms.Label();
+			this.textBox1 = new System.Windows.Forms.TextBox();
+			this.button1 = new System.Windows.Forms.Button();
+			this.button2 = new System.Windows.Forms.Button();
+			this.SuspendLayout();
+			// 
+			// label1
+			// 
+			this.label1.Location = new System.Drawing.Point(16, 16);
+			this.label1.Name = "label1";
+			this.label1.Size = new System.Drawing.Size(264, 23);
+			this.label1.TabIndex = 0;
+			// 
+			// textBox1
+			// 
+			this.textBox1.Location = new System.Drawing.Point(16, 44);
+			this.textBox1.Name = "textBox1";
+			this.textBox1.Size = new System.Drawing.Size(264, 20);
+			this.textBox1.TabIndex = 1;
+			// 
+			// button1
+			// 
+			this.button1.DialogResult = System.Windows.Forms.DialogResult.OK;
+			this.button1.Location = new System.Drawing.Point(124, 80);
+			this.button1.Name = "button1";
+			this.button1.TabIndex = 2;
+			this.button1.Text = "OK";
+			// 
+			// button2
+			// 
+			this.button2.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+			this.button2.Location = new System.Drawing.Point(204, 80);
+			this.button2.Name = "button2";
+			this.button2.TabIndex = 3;
+			this.button2.Text = "Cancel";
+			// 
+			// RALVARIALookupForm
+			// 
+			this.AcceptButton = this.button1;
+			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
+			this.CancelButton = this.button2;
+			this.ClientSize = new System.Drawing.Size(296, 118);
+			this.Controls.Add(this.button2);
+			this.Controls.Add(this.button1);
+			this.Controls.Add(this.textBox1);
+			this.Controls.Add(this.label1);
+			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+			this.MaximizeBox = false;
+			this.MinimizeBox = false;
+			this.Name = "RALVARIALookupForm";
+			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+			this.Text = "Last name lookup";
+			this.ResumeLayout(false);
+
+		}
+	}
+}
