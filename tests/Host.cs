@@ -142,6 +142,7 @@ namespace welvoDor.Tests
         public ActApplication App;
         public AdvisorsPlugin Plugin;
         public string ContactsFile;
+        public ContactList All;
         public static string Dir = AppDomain.CurrentDomain.BaseDirectory;
 
         public Host()
@@ -155,6 +156,7 @@ namespace welvoDor.Tests
                 Plugin.OnLoad(App);
                 App.Logon(Path.Combine(Dir, "A4AFields.tsv"), ContactsFile, Path.Combine(Dir, "A4ALayout.tsv"), "Tester");
                 App.Show();
+                All = App.ApplicationState.CurrentContactList;
                 // the plug-in refreshes the first contact's ages 2 s after logon
                 Ui.Pump(2300);
             });
