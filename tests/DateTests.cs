@@ -34,7 +34,7 @@ namespace welvoDor.Tests
             Ui.Run(delegate ()
             {
                 h.Set(BirthText, null);
-                h.Set(SpouseBirthText, "kept");
+                h.Set(SpouseBirthText, null);
                 h.Type(Host.Birth, "1950-08-15");
                 h.Type(SpouseBirth, "1952-03-10");
                 h.Type(Child1Birth, "2001-12-31");
@@ -44,10 +44,15 @@ namespace welvoDor.Tests
                 Assert.Equal("August 15", h.Get(BirthText));
                 Assert.Equal(AgeOn(new DateTime(1952, 3, 10)), h.Get(SpouseAge));
                 Assert.Equal(new DateTime(2022, 9, 10), h.Get(SpouseDistDate));
-                Assert.Equal("kept", h.Get(SpouseBirthText));
+                Assert.Equal("March 10", h.Get(SpouseBirthText));
                 Assert.Equal(AgeOn(new DateTime(2001, 12, 31)), h.Get(Child1Age));
                 // the view is bound to the contact: the new age shows at once
                 Assert.Equal(h.Get(Host.Age), h.Field(Host.Age).Controls[1].Text);
+
+                // a birth text already there is kept
+                h.Type(Host.Birth, "1950-08-16");
+                Assert.Equal(new DateTime(2021, 2, 16), h.Get(DistDate));
+                Assert.Equal("August 15", h.Get(BirthText));
             });
         }
 
@@ -124,6 +129,8 @@ namespace welvoDor.Tests
                 Expect click = Expect.Form<ProgressForm>(delegate (ProgressForm f) { f.button1.PerformClick(); });
                 Expect cancel = Expect.Box("Cancel?", DialogResult.Yes);
                 Expect done = Expect.Box("Age update complete", DialogResult.OK);
+                // the timers are due before the loop first lets them run
+                System.Threading.Thread.Sleep(50);
                 h.Menu("Global age update").PerformClick();
                 Assert.True(click.Done && cancel.Done && done.Done);
                 // the button is clicked after the first contact: the others keep their ages

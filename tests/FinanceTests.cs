@@ -83,6 +83,7 @@ namespace welvoDor.Tests
         {
             Ui.Run(delegate ()
             {
+                h.App.UIContactManager.ShowContact(h.All[0]);
                 h.Set(Policy1CV, 5000m);
                 h.Set(Policy1Type, "Term");
                 h.Set(Policy1, null);
@@ -95,7 +96,7 @@ namespace welvoDor.Tests
                 ClearPolicyRecordClass1.ClearEm(h.F(Policy1), 1, h.App);
                 Assert.True(yes.Done);
                 Assert.Null(h.Get(Policy1CV));
-                Assert.Equal("", h.Saved(h.App.ApplicationState.CurrentContactList.IndexOf(h.Current), Policy1Type));
+                Assert.Equal("", h.Saved(0, Policy1Type));
             });
         }
 

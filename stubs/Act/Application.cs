@@ -23,9 +23,6 @@ namespace Act.UI
 
     public class ViewEventArgs : EventArgs
     {
-        private string viewName;
-        public ViewEventArgs(string viewName) { this.viewName = viewName; }
-        public string ViewName { get { return viewName; } }
     }
 
     public class Explorer
@@ -130,7 +127,7 @@ namespace Act.UI
             BuildView(layoutFile);
             currentViewName = "Act.UI.IContactDetailView";
             applicationState.SetList(new ContactList(new ArrayList(actFramework.Contacts.all)));
-            if (ViewLoaded != null) ViewLoaded(this, new ViewEventArgs(currentViewName));
+            if (ViewLoaded != null) ViewLoaded(this, new ViewEventArgs());
             if (Open != null) Open(this, EventArgs.Empty);
             OnCurrentContactChanged();
         }
@@ -209,7 +206,7 @@ namespace Act.UI
         /// <summary>Host's part: raises LayoutChanging, rebuilds the view, raises LayoutChanged.</summary>
         public void ChangeLayout(string layoutFile)
         {
-            LayoutFileInfo info = new LayoutFileInfo(layoutFile);
+            LayoutFileInfo info = new LayoutFileInfo();
             CancelEventArgs cea = new CancelEventArgs();
             if (LayoutChanging != null) LayoutChanging(info, cea);
             if (cea.Cancel) return;
@@ -283,8 +280,5 @@ namespace Act.UI.LayoutDesigner
 {
     public class LayoutFileInfo
     {
-        private string fileName;
-        public LayoutFileInfo(string fileName) { this.fileName = fileName; }
-        public string FileName { get { return fileName; } }
     }
 }

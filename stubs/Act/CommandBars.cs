@@ -11,8 +11,6 @@ namespace Act.UI.Core
 
     public enum RegisterType
     {
-        Menu,
-        Toolbar,
         Both
     }
 
@@ -77,8 +75,6 @@ namespace Act.UI.Core
 
         public int IndexOf(CommandBarControl control) { return list.IndexOf(control); }
 
-        public int Count { get { return list.Count; } }
-
         /// <summary>The control with this URN at any depth, or null.</summary>
         public CommandBarControl Find(string urn)
         {
@@ -100,7 +96,6 @@ namespace Act.UI.Core
     {
         public enum ItemDisplayStyle
         {
-            Text,
             Icon,
             IconAndText
         }
@@ -109,7 +104,7 @@ namespace Act.UI.Core
         internal CommandBarControlCollection parent;
         internal CommandBarControlCollection subItems;
         private string urn;
-        private ItemDisplayStyle displayStyle = ItemDisplayStyle.Text;
+        private ItemDisplayStyle displayStyle = ItemDisplayStyle.IconAndText;
 
         protected CommandBarControl(string text, string urn)
         {
@@ -120,11 +115,9 @@ namespace Act.UI.Core
         }
 
         public string Text { get { return item.Text; } set { item.Text = value; } }
-        public string Urn { get { return urn; } }
+        internal string Urn { get { return urn; } }
         /// <summary>The collection that holds this control.</summary>
         public CommandBarControlCollection Parent { get { return parent; } }
-        public ToolStripMenuItem MenuItem { get { return item; } }
-        public CommandBarControlCollection SubItems { get { return subItems; } }
 
         /// <summary>Menus show the icon beside the text in either style.</summary>
         public ItemDisplayStyle DisplayStyle

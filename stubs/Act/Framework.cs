@@ -247,9 +247,6 @@ namespace Act.Framework.Contacts
         public string Name { get { return name; } }
         public string DisplayName { get { return displayName; } }
         public string ColumnName { get { return name.Substring(name.IndexOf('.') + 1); } }
-        /// <summary>Text, Date, Currency or YesNo.</summary>
-        public string FieldType { get { return type; } }
-
         public object GetValue(Contact contact)
         {
             return contact.values[name];
@@ -275,7 +272,7 @@ namespace Act.Framework.Contacts
         }
 
         /// <summary>Reads a value as a person types it; null when it does not parse.</summary>
-        public object Parse(string text)
+        internal object Parse(string text)
         {
             DateTime dt;
             decimal d;
@@ -315,7 +312,6 @@ namespace Act.Framework.Contacts
 
     public interface IContactSource
     {
-        ContactList GetContacts();
     }
 
     public class ContactList : IContactSource
@@ -324,7 +320,6 @@ namespace Act.Framework.Contacts
         internal ContactList(ArrayList items) { this.items = items; }
         public int Count { get { return items.Count; } }
         public Contact this[int index] { get { return (Contact)items[index]; } }
-        public int IndexOf(Contact contact) { return items.IndexOf(contact); }
-        public ContactList GetContacts() { return this; }
+        internal int IndexOf(Contact contact) { return items.IndexOf(contact); }
     }
 }

@@ -8,7 +8,6 @@ namespace Act.Framework.Lookups
 {
     public enum LogicalOperator
     {
-        And,
         Or,
         End
     }
@@ -68,7 +67,7 @@ namespace Act.Framework.Lookups
         }
 
         /// <summary>Runs the lookup over the whole database.</summary>
-        public ContactList GetContacts()
+        internal ContactList GetContacts()
         {
             ArrayList found = new ArrayList();
             foreach (Contact c in contacts)
@@ -76,9 +75,8 @@ namespace Act.Framework.Lookups
                 bool result = criteria[0].Matches(c);
                 for (int i = 1; i < criteria.Length; i++)
                 {
-                    if (criteria[i - 1].logicalOperator == LogicalOperator.Or) result = result || criteria[i].Matches(c);
-                    else if (criteria[i - 1].logicalOperator == LogicalOperator.And) result = result && criteria[i].Matches(c);
-                    else break;
+                    if (criteria[i - 1].logicalOperator != LogicalOperator.Or) break;
+                    result = result || criteria[i].Matches(c);
                 }
                 if (result) found.Add(c);
             }
