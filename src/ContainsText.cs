@@ -46,20 +46,20 @@ namespace FormsClass
 			// 
 			this.label1.Location = new System.Drawing.Point(16, 16);
 			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(264, 23);
+			this.label1.Size = new System.Drawing.Size(344, 23);
 			this.label1.TabIndex = 0;
 			// 
 			// comboBox1
 			// 
 			this.comboBox1.Location = new System.Drawing.Point(16, 44);
 			this.comboBox1.Name = "comboBox1";
-			this.comboBox1.Size = new System.Drawing.Size(264, 20);
+			this.comboBox1.Size = new System.Drawing.Size(344, 21);
 			this.comboBox1.TabIndex = 1;
 			// 
 			// button1
 			// 
 			this.button1.DialogResult = System.Windows.Forms.DialogResult.OK;
-			this.button1.Location = new System.Drawing.Point(124, 80);
+			this.button1.Location = new System.Drawing.Point(204, 80);
 			this.button1.Name = "button1";
 			this.button1.TabIndex = 2;
 			this.button1.Text = "OK";
@@ -67,7 +67,7 @@ namespace FormsClass
 			// button2
 			// 
 			this.button2.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-			this.button2.Location = new System.Drawing.Point(204, 80);
+			this.button2.Location = new System.Drawing.Point(284, 80);
 			this.button2.Name = "button2";
 			this.button2.TabIndex = 3;
 			this.button2.Text = "Cancel";
@@ -77,7 +77,7 @@ namespace FormsClass
 			this.AcceptButton = this.button1;
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.CancelButton = this.button2;
-			this.ClientSize = new System.Drawing.Size(296, 118);
+			this.ClientSize = new System.Drawing.Size(376, 118);
 			this.Controls.Add(this.button2);
 			this.Controls.Add(this.button1);
 			this.Controls.Add(this.comboBox1);

@@ -35,7 +35,7 @@ namespace Act.UI.Core
             controls = new CommandBarControlCollection(this, null, strip.Items);
         }
 
-        public string Name { get { return name; } }
+        internal string Name { get { return name; } }
         public CommandBarControlCollection ControlCollection { get { return controls; } }
     }
 

@@ -244,7 +244,7 @@ namespace Act.Framework.Contacts
         }
 
         /// <summary>TABLE.COLUMN</summary>
-        public string Name { get { return name; } }
+        internal string Name { get { return name; } }
         public string DisplayName { get { return displayName; } }
         public string ColumnName { get { return name.Substring(name.IndexOf('.') + 1); } }
         public object GetValue(Contact contact)
