@@ -225,16 +225,11 @@ namespace welvoDor.Tests
             return null;
         }
 
-        public string[] Row(int index)
-        {
-            string[] rows = File.ReadAllLines(ContactsFile);
-            return rows[index + 1].Split('\t');
-        }
-
+        /// <summary>A value as the contacts file holds it.</summary>
         public string Saved(int index, string name)
         {
-            int col = Array.IndexOf(File.ReadAllLines(ContactsFile)[0].Split('\t'), name);
-            return Row(index)[col];
+            string[] rows = File.ReadAllLines(ContactsFile);
+            return rows[index + 1].Split('\t')[Array.IndexOf(rows[0].Split('\t'), name)];
         }
     }
 }

@@ -28,7 +28,6 @@ namespace Act.UI.ContactViewer
         private Contact contact;
         private ArrayList fieldControls = new ArrayList();
         private FlowLayoutPanel fieldsPanel = new FlowLayoutPanel();
-        private Label position = new Label();
         internal TabControl tabs = new TabControl();
 
         internal ContactDetailView(ActApplication app, string layoutFile)
@@ -55,10 +54,8 @@ namespace Act.UI.ContactViewer
             next.Name = "NextContact";
             next.SetBounds(98, 3, 90, 24);
             next.Click += new EventHandler(NextClick);
-            position.SetBounds(200, 8, 500, 20);
             top.Controls.Add(previous);
             top.Controls.Add(next);
-            top.Controls.Add(position);
 
             foreach (string line in File.ReadAllLines(layoutFile))
             {
@@ -106,8 +103,6 @@ namespace Act.UI.ContactViewer
         public void RefreshView()
         {
             foreach (NuPicklistControl ctl in fieldControls) ctl.ShowValue(contact);
-            ContactList list = app.ApplicationState.CurrentContactList;
-            position.Text = contact == null ? "" : contact.FullName + "  (" + (list.IndexOf(contact) + 1) + " of " + list.Count + ")";
         }
 
         private void ValueChanged(string fieldName)

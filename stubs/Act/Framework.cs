@@ -36,7 +36,7 @@ namespace Act.Framework
         internal void Open(string fieldsFile, string contactsFile, string userName)
         {
             this.contactsFile = contactsFile;
-            contacts = new ContactManager(this);
+            contacts = new ContactManager();
             lookups = new LookupManager(contacts);
             pickLists = new PickListManager();
             foreach (string line in File.ReadAllLines(fieldsFile))
@@ -190,12 +190,9 @@ namespace Act.Framework.Contacts
 {
     public class ContactManager
     {
-        private ActFramework framework;
         private ArrayList fields = new ArrayList();
         private Hashtable byName = new Hashtable();
         internal ArrayList all = new ArrayList();
-
-        internal ContactManager(ActFramework framework) { this.framework = framework; }
 
         internal void AddField(ContactFieldDescriptor cfd)
         {
@@ -288,7 +285,7 @@ namespace Act.Framework.Contacts
         }
     }
 
-    public delegate void ContactValueChangedHandler(string fieldName);
+    internal delegate void ContactValueChangedHandler(string fieldName);
 
     public class Contact
     {
