@@ -294,16 +294,17 @@ namespace _welvoDor
 
                 ContactList ctList = ActApp.ApplicationState.CurrentContactList;
                 cStored = ActApp.ApplicationState.CurrentContact;
+                Contact cShown = cStored;
 
                 // This moves to the first and then the second contact in the list before returning
-                // to cStored. The app then raises real contact changes, which rebuilds the new
-                // layout's controls for the stored contact. A list with 0 or 1 entries is left as
-                // it is.
+                // to cShown, the contact shown before the moves (each move resets cStored). The app
+                // then raises real contact changes, which rebuilds the new layout's controls for the
+                // shown contact. A list with 0 or 1 entries is left as it is.
                 if(ctList.Count > 1)
                 {
                     ActApp.UIContactManager.ShowContact(ctList[0] as Contact);
                     ActApp.UIContactManager.ShowContact(ctList[1] as Contact);
-                    ActApp.UIContactManager.ShowContact(cStored);
+                    ActApp.UIContactManager.ShowContact(cShown);
                 }
             }
         }

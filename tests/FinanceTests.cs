@@ -109,11 +109,12 @@ namespace welvoDor.Tests
             Ui.Run(delegate ()
             {
                 ((Button)h.Named("NextContact")).PerformClick();
+                ((Button)h.Named("NextContact")).PerformClick();
                 NuPicklistControl old = h.Field(Host.Birth);
                 h.App.ApplicationState.ChangeLayout(layout);
                 Ui.Pump(2500);
                 Assert.NotSame(old, h.Field(Host.Birth));
-                Assert.Equal("Ann Goldsmith", h.Current.FullName);
+                Assert.Equal("Carl Jones", h.Current.FullName);
                 TabControl tabs = (TabControl)h.App.CurrentView.Controls[1];
                 Assert.Equal("Webinfo", tabs.TabPages[0].Text);
 
@@ -125,7 +126,7 @@ namespace welvoDor.Tests
                 Expect ask = Expect.Box("You have changed the Preferred Mail Address selection to H.", DialogResult.Yes);
                 ((RadioButton)h.Named("New PreferredAddressButton1")).PerformClick();
                 Assert.True(ask.Done);
-                Assert.Equal("7 Elm Rd", h.Get("TBL_CONTACT.MAILADDRESS_LINE1"));
+                Assert.Equal("3 Lake Dr", h.Get("TBL_CONTACT.MAILADDRESS_LINE1"));
             });
             File.Delete(layout);
         }
