@@ -6,7 +6,7 @@ using System.ComponentModel;
 namespace _welvoDor
 {
 	/// <summary>
-	/// Important dates form; ImportantDatesLookupClass only constructs it.
+	/// Important dates form; ImportantDatesLookupClass shows it as a dialog.
 	/// </summary>
 	public class A4AImportantDates : System.Windows.Forms.Form
 	{

@@ -128,7 +128,8 @@ namespace _welvoDor
         /// </summary>
         private void ActApp_AfterLogon(object sender, System.EventArgs e)
         {
-            // debug version
+            // debug version; the log of an earlier logon is closed first, so the file can be opened again
+            if (swriter != null) swriter.Close();
             ScratchStream = new System.IO.FileStream(GetAppPath() + "\\A4ADebug.txt", FileMode.Create);
             swriter = new StreamWriter(ScratchStream, Encoding.ASCII);
             
@@ -143,7 +144,6 @@ namespace _welvoDor
             swriter.Write("User,  Role: " + sUserName + ", " + sUserRole  + " \r\n");
 
             A4Adb = CheckForA4ADb();
-            A4Adb = true;
 
             if (A4Adb)
             {
@@ -216,6 +216,12 @@ namespace _welvoDor
                 RemoveMenuItem(sUrn);
                 RemoveCommandBarItem(sUrn);
 
+                // The next logon hooks the view and layout events again, and adds the tab to its new view.
+                ActApp.ViewLoaded -= new ViewEventHandler(ActApp_ViewLoaded);
+                ActApp.ApplicationState.LayoutChanged -= new ActApplicationState.LayoutChangeHandler(ApplicationState_LayoutChanged);
+                ActApp.ApplicationState.LayoutChanging -= new ActApplicationState.LayoutChangingHandler(ApplicationState_LayoutChanging);
+                tabCreated = false;
+
                 swriter.Write("actApp_BeforeLogoff END \r\n");
             }
         }
@@ -258,9 +264,9 @@ namespace _welvoDor
                     }
                 }
 
-                // A new Open handler is added on every view load, so ActApp_Open can run more than
-                // once per open. Each extra run appends the same descriptors to alChangeFields
-                // again.
+                // The Open handler is detached before it is attached, so a view load or layout change
+                // leaves exactly one and ActApp_Open runs once per open.
+                ActApp.Open -= new EventHandler(ActApp_Open);
                 ActApp.Open += new EventHandler(ActApp_Open);
             }
         }
@@ -407,21 +413,27 @@ namespace _welvoDor
 
                     string sControl = ctl0.Name;
                     
+                    // Detach, then attach, so hooking the same button again leaves one handler.
                     switch (sControl)
                     {
                         case "New PreferredAddressButton1":
+                            ctl0.Click -= new System.EventHandler(this.HomeAddressButtonClick);
                             ctl0.Click += new System.EventHandler(this.HomeAddressButtonClick);
                             continue;
                         case "New PreferredAddressButton2":
+                            ctl0.Click -= new System.EventHandler(this.WorkAddressButtonClick);
                             ctl0.Click += new System.EventHandler(this.WorkAddressButtonClick);
                             continue;
                         case "New PreferredAddressButton3":
+                            ctl0.Click -= new System.EventHandler(this.SpouseAddressButtonClick);
                             ctl0.Click += new System.EventHandler(this.SpouseAddressButtonClick);
                             continue;
                         case "New PreferredAddressButton4":
+                            ctl0.Click -= new System.EventHandler(this.AlternateAddressButtonClick);
                             ctl0.Click += new System.EventHandler(this.AlternateAddressButtonClick);
                             continue;
                         case "New PreferredAddressButton5":
+                            ctl0.Click -= new System.EventHandler(this.ClearAddressButtonClick);
                             ctl0.Click += new System.EventHandler(this.ClearAddressButtonClick);
                             continue;
                     }
@@ -1400,7 +1412,8 @@ namespace _welvoDor
 
                         if (cfd.GetValue(cStored) != null || sFieldValue.Length > 0)
                         {
-                            MailingAddressClass1.sLast.SetValue(cStored, cStored.LastName);
+                            // A spouse last name already there is kept.
+                            if (MailingAddressClass1.sLast.GetValue(cStored) == null) MailingAddressClass1.sLast.SetValue(cStored, cStored.LastName);
                             if (MailingAddressClass1.sSal.GetValue(cStored) == null)  MailingAddressClass1.sSal.SetValue(cStored, sFieldValue);
                             bJustWait = true;
                         }

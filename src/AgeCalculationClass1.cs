@@ -42,15 +42,15 @@ namespace _welvoDor
             {
             ArrayList alBDateFlds = new ArrayList();
 
-			// Fields that fail to resolve are skipped silently, so the returned list can be
-			// shorter than the name table.
+			// A field that fails to resolve keeps its place as null, so each birthdate stays paired
+			// by position with its age field.
 			for (int x = 0; x < sBDateFldNames.Length; x++)
 				{
 				try
 					{
 					alBDateFlds.Add(ActApp.ActFramework.Contacts.GetContactFieldDescriptor(sBDateFldNames[x], true));
 					}
-				catch{}
+				catch{ alBDateFlds.Add(null); }
 				}
             // These lookups have no try/catch, so a missing birth text field throws to the caller.
             cfdBirthTextC = ActApp.ActFramework.Contacts.GetContactFieldDescriptor("CUST_ContactsTable2_043854.CUST_1BirthText_061033343", true);
@@ -64,15 +64,16 @@ namespace _welvoDor
             cReqDisDate = ActApp.ActFramework.Contacts.GetContactFieldDescriptor("CUST_ContactsTable2_043854.CUST_1ReqDistributionDate_054231484");
             sReqDisDate = ActApp.ActFramework.Contacts.GetContactFieldDescriptor("CUST_ContactsTable2_043854.CUST_1ReqDistributionDateSpou_054242625");
 
+			alAgeFields.Clear();
 			for (int x = 0; x < sAgeFldNames.Length; x++)
 				{
 				try
 					{
-					// Appends without clearing, so calling this more than once grows the list past
-					// the birthdate list and leaves stale entries at the front.
+					// The list is cleared first and a field that fails to resolve keeps its place as
+					// null, so the list lines up with this database's birthdate list.
 					alAgeFields.Add(ActApp.ActFramework.Contacts.GetContactFieldDescriptor(sAgeFldNames[x], true));
 					}
-				catch{}
+				catch{ alAgeFields.Add(null); }
 				}
             }
 
@@ -86,7 +87,7 @@ namespace _welvoDor
             frmProgressBar.button1.Refresh();
             // Saves pending edits to the current contact before the loop reads and overwrites its
             // fields.
-            ActApp.ApplicationState.CurrentContact.Update();          //save the current contact
+            if (ActApp.ApplicationState.CurrentContact != null) ActApp.ApplicationState.CurrentContact.Update();          //save the current contact
 
             ContactList cCurrentContactRecords = null;                //Get the record list
             ContactFieldDescriptor cBDateFld = null;
@@ -97,7 +98,7 @@ namespace _welvoDor
 
             frmProgressBar.progressBar1.Step = 1; //Set the value for each step of the progress bar.
             cCurrentContactRecords = ActApp.ApplicationState.CurrentContactList;
-            // With an empty list the form is never disposed and no message is shown.
+            // With an empty list the loop is skipped, and the form is still disposed and the message shown.
             if (cCurrentContactRecords.Count > 0)
                 {
                 frmProgressBar.progressBar1.Maximum = cCurrentContactRecords.Count;
@@ -110,10 +111,10 @@ namespace _welvoDor
                         {
                         if (AgeCalculationClass1.bStop == true) break;
                         cBDateFld = (ContactFieldDescriptor)alBDateFlds[iBDateFld];
-                        // Age fields are matched to birthdate fields by position. A descriptor
-                        // that failed to load in either lookup shifts every later pairing or
-                        // leaves this index out of range.
+                        // Age fields are matched to birthdate fields by position. A pair with a
+                        // field that failed to load in either lookup is skipped.
                         cAgeFld = (ContactFieldDescriptor)AgeCalculationClass1.alAgeFields[iBDateFld];
+                        if (cBDateFld == null || cAgeFld == null) continue;
                         // An empty birthdate is expected to convert to DateTime.MinValue, which
                         // routes the field to the blanking branch below.
                         DateTime dtContactBDate = Convert.ToDateTime(cBDateFld.GetValue(cCurrentContactRecords[i]));
@@ -142,12 +143,12 @@ namespace _welvoDor
                     // still saves the fields already changed.
                     cCurrentContactRecords[i].Update();
                     } //end with contact records
-
-                // Finish progress bar by disposing of form, messaging user backend is complete and refreshing the current view.
-                frmProgressBar.Dispose();
-                MessageBox.Show("Age update complete", "welvoDor");
-                ActApp.CurrentView.RefreshView(); //Force current view to refresh
                 } // end if count(contactlist) > 0
+
+            // Finish progress bar by disposing of form, messaging user backend is complete and refreshing the current view.
+            frmProgressBar.Dispose();
+            MessageBox.Show("Age update complete", "welvoDor");
+            ActApp.CurrentView.RefreshView(); //Force current view to refresh
             } // end method
 
 

@@ -14,9 +14,10 @@ namespace _welvoDor
             }
         public static void ImportantDatesLookup(Act.UI.ActApplication ActApp)
             {
-            // The form is only constructed here. It is never shown or stored, so this method has
-            // no visible effect.
+            // The form is shown as a dialog and released when it is closed.
             A4AImportantDates frmImptDates = new A4AImportantDates();
+            frmImptDates.ShowDialog();
+            frmImptDates.Dispose();
             }
         } // end class
     } // end namespace

@@ -76,6 +76,7 @@ namespace _welvoDor
                     if (bFound == false) MessageBox.Show("No contacts found that match the specified criteria", "welvoDor");
                 }
             }
+            LNLForm.Dispose();
         }
 
         /// <summary>
@@ -109,9 +110,10 @@ namespace _welvoDor
                     for (int i = 0; i < plFldItems.Items.Count; i++)
                         arrItems.Add(plFldItems.Items[i].Value.ToString());
 
-                    CTForm.comboBox1.MaxDropDownItems = plFldItems.Items.Count;
+                    // The drop-down shows 1 to 100 items; an empty pick list leaves the text empty.
+                    CTForm.comboBox1.MaxDropDownItems = Math.Max(1, Math.Min(plFldItems.Items.Count, 100));
                     CTForm.comboBox1.DataSource = arrItems;
-                    CTForm.comboBox1.Text = plFldItems.Items[0].ToString();
+                    if (plFldItems.Items.Count > 0) CTForm.comboBox1.Text = plFldItems.Items[0].ToString();
                     // The form grows by one pixel per pick-list item plus 10. For example, 25
                     // items make it 35 pixels taller.
                     CTForm.Size = new System.Drawing.Size(CTForm.Size.Width, CTForm.Size.Height + plFldItems.Items.Count + 10);
@@ -139,6 +141,7 @@ namespace _welvoDor
                         DoContainsSearch(ActApp, sFndTxt, cfdSrchFld);
                     
                 }
+                CTForm.Dispose();
 
             }
         }

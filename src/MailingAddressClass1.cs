@@ -106,10 +106,11 @@ namespace _welvoDor
 			if(cList == null)
 			{
 				swriter.Write("GlobalMailingAddressUpdate cList = null EXCEPT=  \r\n");
+				pForm.Close();
 				return;
 			}
 
-			pForm.progressBar1.Maximum = cList.Count - 1;
+			pForm.progressBar1.Maximum = cList.Count;
 			pForm.progressBar1.Step = 1;
 			pForm.Refresh();
 			

@@ -112,6 +112,33 @@ namespace welvoDor.Tests
                 Assert.Equal("June 30", h.Saved(2, BirthText));
                 // no birthdate: the age is emptied
                 Assert.Equal("", h.Saved(3, Host.Age));
+
+                // an empty list: nothing to update, and still the message
+                h.App.ApplicationState.SetCurrentContactList(h.App.ActFramework.Contacts.GetContactsByID(null, new Guid[0], null), null, false);
+                done = Expect.Box("Age update complete", DialogResult.OK);
+                h.Menu("Global age update").PerformClick();
+                Assert.True(done.Done);
+                h.App.ApplicationState.SetCurrentContactList(h.All, h.All, false);
+            });
+        }
+    }
+
+    public class AgeFieldPairingTests : IDisposable
+    {
+        private Host h = new Host("TBL_CONTACT.CUST_Child1DOB_080800655");
+        public void Dispose() { h.Dispose(); }
+
+        [Fact]
+        public void GlobalAgeUpdate_DatabaseWithoutABirthdateField_WritesEachAgeToItsOwnField()
+        {
+            Ui.Run(delegate ()
+            {
+                h.Set("TBL_CONTACT.CUST_Child2DOB_080826530", new DateTime(2001, 12, 31));
+                Expect done = Expect.Box("Age update complete", DialogResult.OK);
+                h.Menu("Global age update").PerformClick();
+                Assert.True(done.Done);
+                Assert.Null(h.Get("TBL_CONTACT.CUST_1Child1age_094300501"));
+                Assert.NotNull(h.Get("TBL_CONTACT.CUST_1Child2age_094319157"));
             });
         }
     }

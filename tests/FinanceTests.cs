@@ -153,7 +153,12 @@ namespace welvoDor.Tests
         {
             string file = Path.Combine(Path.GetTempPath(), "welvoDor-lines.txt");
             File.WriteAllText(file, "first\nsecond\n");
-            Ui.Run(delegate () { ImportantDatesLookupClass.ImportantDatesLookup(h.App); });
+            Ui.Run(delegate ()
+            {
+                Expect shown = Expect.Form<A4AImportantDates>(delegate (A4AImportantDates f) { f.DialogResult = DialogResult.Cancel; });
+                ImportantDatesLookupClass.ImportantDatesLookup(h.App);
+                Assert.True(shown.Done);
+            });
             Assert.Equal(new[] { "first", "second" }, AdvisorsPlugin.convertLinesIntoArray(file));
             new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
             File.Delete(file);

@@ -65,7 +65,9 @@ namespace welvoDor.Tests
     public class Expect
     {
         public bool Done;
+        public int Count;
         public string Text;
+        private bool repeat;
         private System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
         private static ArrayList open = new ArrayList();
 
@@ -77,8 +79,9 @@ namespace welvoDor.Tests
                 foreach (Form f in new ArrayList(Application.OpenForms))
                 {
                     if (!f.Visible || !match(f)) continue;
-                    Stop();
+                    if (!repeat) Stop();
                     Done = true;
+                    Count++;
                     Text = BoxText(f);
                     act(f);
                     return;
@@ -93,6 +96,15 @@ namespace welvoDor.Tests
         {
             return new Expect(delegate (Form f) { return BoxText(f) != null && BoxText(f).StartsWith(start); },
                 delegate (Form f) { f.DialogResult = result; });
+        }
+
+        /// <summary>Answers every message box until stopped, and counts them.</summary>
+        public static Expect Boxes(DialogResult result)
+        {
+            Expect e = new Expect(delegate (Form f) { return BoxText(f) != null && f.DialogResult == DialogResult.None; },
+                delegate (Form f) { f.DialogResult = result; });
+            e.repeat = true;
+            return e;
         }
 
         public static Expect Form<T>(Action<T> act) where T : Form
@@ -142,24 +154,45 @@ namespace welvoDor.Tests
         public ActApplication App;
         public AdvisorsPlugin Plugin;
         public string ContactsFile;
+        public string FieldsFile = Path.Combine(Dir, "A4AFields.tsv");
+        public string LayoutFile = Path.Combine(Dir, "A4ALayout.tsv");
         public ContactList All;
         public static string Dir = AppDomain.CurrentDomain.BaseDirectory;
 
-        public Host()
+        public Host() : this(null) { }
+
+        /// <summary>A field named by dropped is left out of the database and the layout.</summary>
+        internal Host(string dropped)
         {
             ContactsFile = Path.Combine(Path.GetTempPath(), "welvoDor-" + Guid.NewGuid().ToString("N") + ".tsv");
             File.WriteAllText(ContactsFile, string.Join("\t", Columns) + "\n" + string.Join("\n", Rows) + "\n");
+            if (dropped != null)
+            {
+                FieldsFile = Without(FieldsFile, dropped, ".fields");
+                LayoutFile = Without(LayoutFile, dropped, ".layout");
+            }
             Ui.Run(delegate ()
             {
                 App = new ActApplication();
                 Plugin = new AdvisorsPlugin();
                 Plugin.OnLoad(App);
-                App.Logon(Path.Combine(Dir, "A4AFields.tsv"), ContactsFile, Path.Combine(Dir, "A4ALayout.tsv"), "Tester");
+                Logon();
                 App.Show();
                 All = App.ApplicationState.CurrentContactList;
                 // the plug-in refreshes the first contact's ages 2 s after logon
                 Ui.Pump(2300);
             });
+        }
+
+        private string Without(string file, string dropped, string suffix)
+        {
+            File.WriteAllLines(ContactsFile + suffix, Array.FindAll(File.ReadAllLines(file), delegate (string l) { return !l.Contains(dropped); }));
+            return ContactsFile + suffix;
+        }
+
+        public void Logon()
+        {
+            App.Logon(FieldsFile, ContactsFile, LayoutFile, "Tester");
         }
 
         public void Dispose()
@@ -172,6 +205,8 @@ namespace welvoDor.Tests
                 App.Dispose();
             });
             File.Delete(ContactsFile);
+            File.Delete(ContactsFile + ".fields");
+            File.Delete(ContactsFile + ".layout");
         }
 
         public Contact Current { get { return App.ApplicationState.CurrentContact; } }

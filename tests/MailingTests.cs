@@ -101,6 +101,13 @@ namespace welvoDor.Tests
                 // flag True: left as it was
                 Assert.Equal("", h.Saved(2, Line1));
                 Assert.Equal("X", h.Saved(3, Preference));
+
+                // an empty list: nothing to update, and still the message
+                h.App.ApplicationState.SetCurrentContactList(h.App.ActFramework.Contacts.GetContactsByID(null, new Guid[0], null), null, false);
+                done = Expect.Box("Global preferred mailing address update complete.", DialogResult.OK);
+                h.Menu("Update preferred mailing address").PerformClick();
+                Assert.True(done.Done);
+                h.App.ApplicationState.SetCurrentContactList(h.All, h.All, false);
             });
         }
 
@@ -114,6 +121,11 @@ namespace welvoDor.Tests
                 h.Type(Spouse, "Maria");
                 Assert.Equal("Smith", h.Get(SpouseLast));
                 Assert.Equal("Maria", h.Get(Salutation));
+
+                // a spouse last name already there is kept
+                h.Set(SpouseLast, "Brown");
+                h.Type(Spouse, "Marie");
+                Assert.Equal("Brown", h.Get(SpouseLast));
 
                 h.Set(SpouseMiddle, "Ann");
                 h.Type(SpouseLast, "");
