@@ -128,7 +128,8 @@ namespace _welvoDor
         /// </summary>
         private void ActApp_AfterLogon(object sender, System.EventArgs e)
         {
-            // debug version; the log of an earlier logon is closed first, so the file can be opened again
+            // debug version; the log of an earlier logon is closed first, so the file can be
+            // opened again
             if (swriter != null) swriter.Close();
             ScratchStream = new System.IO.FileStream(GetAppPath() + "\\A4ADebug.txt", FileMode.Create);
             swriter = new StreamWriter(ScratchStream, Encoding.ASCII);
@@ -216,7 +217,8 @@ namespace _welvoDor
                 RemoveMenuItem(sUrn);
                 RemoveCommandBarItem(sUrn);
 
-                // The next logon hooks the view and layout events again, and adds the tab to its new view.
+                // The next logon hooks the view and layout events again, and adds the tab to its
+                // new view.
                 ActApp.ViewLoaded -= new ViewEventHandler(ActApp_ViewLoaded);
                 ActApp.ApplicationState.LayoutChanged -= new ActApplicationState.LayoutChangeHandler(ApplicationState_LayoutChanged);
                 ActApp.ApplicationState.LayoutChanging -= new ActApplicationState.LayoutChangingHandler(ApplicationState_LayoutChanging);

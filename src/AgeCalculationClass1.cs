@@ -98,7 +98,8 @@ namespace _welvoDor
 
             frmProgressBar.progressBar1.Step = 1; //Set the value for each step of the progress bar.
             cCurrentContactRecords = ActApp.ApplicationState.CurrentContactList;
-            // With an empty list the loop is skipped, and the form is still disposed and the message shown.
+            // With an empty list the loop is skipped; the form is still disposed and the message
+            // shown.
             if (cCurrentContactRecords.Count > 0)
                 {
                 frmProgressBar.progressBar1.Maximum = cCurrentContactRecords.Count;
