@@ -134,7 +134,7 @@ namespace _welvoDor
             ScratchStream = new System.IO.FileStream(GetAppPath() + "\\A4ADebug.txt", FileMode.Create);
             swriter = new StreamWriter(ScratchStream, Encoding.ASCII);
             
-            swriter.Write("ACT Version: " + ((Control)ActApp).ProductName + ", " + ((Control)ActApp).ProductVersion + " \r\n");
+            swriter.Write("ACT Version: " + ActApp.ProductName + ", " + ActApp.ProductVersion + " \r\n");
             string sVersion = System.Reflection.Assembly.GetExecutingAssembly().GetName(false).Version.ToString();
             swriter.Write("Assembly Version: " + sVersion + " \r\n");
             swriter.Write("DateTime: " + System.DateTime.Now.ToString() + " \r\n");
@@ -310,8 +310,8 @@ namespace _welvoDor
                 // shown contact. A list with 0 or 1 entries is left as it is.
                 if(ctList.Count > 1)
                 {
-                    ActApp.UIContactManager.ShowContact(ctList[0] as Contact);
-                    ActApp.UIContactManager.ShowContact(ctList[1] as Contact);
+                    ActApp.UIContactManager.ShowContact(ctList[0]);
+                    ActApp.UIContactManager.ShowContact(ctList[1]);
                     ActApp.UIContactManager.ShowContact(cShown);
                 }
             }
@@ -1576,9 +1576,8 @@ namespace _welvoDor
                         System.Reflection.PropertyInfo[] memberInfos2 = viewType.GetProperties();
 
                         myAccName = "";
-                        foreach (System.Reflection.PropertyInfo member1 in memberInfos2)
+                        foreach (System.Reflection.PropertyInfo membr in memberInfos2)
                         {
-                            System.Reflection.PropertyInfo membr = (System.Reflection.PropertyInfo)member1;
                             // The bound field name is read by reflection from a string property
                             // named FieldName. A control without that property keeps an empty name
                             // and is ignored.
@@ -1592,9 +1591,8 @@ namespace _welvoDor
 
                         string targField;
                         string sVal;
-                        foreach (System.Reflection.PropertyInfo member2 in memberInfos2)
+                        foreach (System.Reflection.PropertyInfo membr in memberInfos2)
                         {
-                            System.Reflection.PropertyInfo membr = (System.Reflection.PropertyInfo)member2;
                             targField = membr.Name;
                             sVal = myAccName.ToString();
 

@@ -61,34 +61,34 @@ namespace _welvoDor
         public static ArrayList GetAssetLiabFields(ActApplication ActApp)
         {
             cfdBonds = ActApp.ActFramework.Contacts.GetContactFieldDescriptor("TBL_CONTACT.CUST_1BondsAmt_074449375");
-            cfdAssetLiab.Add((ContactFieldDescriptor)cfdBonds);
+            cfdAssetLiab.Add(cfdBonds);
 
             cfdCash = ActApp.ActFramework.Contacts.GetContactFieldDescriptor("CUST_ContactsTable3_040854.CUST_1Cash_083556525");
-            cfdAssetLiab.Add((ContactFieldDescriptor)cfdCash);
+            cfdAssetLiab.Add(cfdCash);
 
             cfdReal = ActApp.ActFramework.Contacts.GetContactFieldDescriptor("CUST_ContactsTable2_043854.CUST_1RealEstate_053715421");
-            cfdAssetLiab.Add((ContactFieldDescriptor)cfdReal);
+            cfdAssetLiab.Add(cfdReal);
 
             cfdStocks = ActApp.ActFramework.Contacts.GetContactFieldDescriptor("CUST_ContactsTable2_043854.CUST_1StocksAmt_061251171");
-            cfdAssetLiab.Add((ContactFieldDescriptor)cfdStocks);
+            cfdAssetLiab.Add(cfdStocks);
 
             cfdFunds = ActApp.ActFramework.Contacts.GetContactFieldDescriptor("CUST_ContactsTable1_053316.CUST_1MutualFundAmt_043607046");
-            cfdAssetLiab.Add((ContactFieldDescriptor)cfdFunds);
+            cfdAssetLiab.Add(cfdFunds);
 
             cfdOtherA = ActApp.ActFramework.Contacts.GetContactFieldDescriptor("CUST_ContactsTable2_043854.CUST_1OtherAssets_044619640");
-            cfdAssetLiab.Add((ContactFieldDescriptor)cfdOtherA);
+            cfdAssetLiab.Add(cfdOtherA);
 
             cfdMortgages = ActApp.ActFramework.Contacts.GetContactFieldDescriptor("CUST_ContactsTable1_053316.CUST_1Mortgages_043528125");
-            cfdAssetLiab.Add((ContactFieldDescriptor)cfdMortgages);
+            cfdAssetLiab.Add(cfdMortgages);
 
             cfdCreditC = ActApp.ActFramework.Contacts.GetContactFieldDescriptor("CUST_ContactsTable1_053316.CUST_1CreditCards_084353093");
-            cfdAssetLiab.Add((ContactFieldDescriptor)cfdCreditC);
+            cfdAssetLiab.Add(cfdCreditC);
 
             cfdLoans = ActApp.ActFramework.Contacts.GetContactFieldDescriptor("CUST_ContactsTable1_053316.CUST_1Loans_032027531");
-            cfdAssetLiab.Add((ContactFieldDescriptor)cfdLoans);
+            cfdAssetLiab.Add(cfdLoans);
 
             cfdOtherL = ActApp.ActFramework.Contacts.GetContactFieldDescriptor("CUST_ContactsTable2_043854.CUST_1OtherLiabilities_044701312");
-            cfdAssetLiab.Add((ContactFieldDescriptor)cfdOtherL);
+            cfdAssetLiab.Add(cfdOtherL);
 
             cfdTotLiabs = ActApp.ActFramework.Contacts.GetContactFieldDescriptor("CUST_ContactsTable2_043854.CUST_1Totalliab_062325312");
             cfdNetWorth = ActApp.ActFramework.Contacts.GetContactFieldDescriptor("CUST_ContactsTable1_053316.CUST_1Networth_043738000");
@@ -107,7 +107,7 @@ namespace _welvoDor
             {
                 try
                 {
-                    cfdPolicyCV.Add((ContactFieldDescriptor)ActApp.ActFramework.Contacts.GetContactFieldDescriptor(s));
+                    cfdPolicyCV.Add(ActApp.ActFramework.Contacts.GetContactFieldDescriptor(s));
                 }
                 catch
                 {
@@ -129,8 +129,8 @@ namespace _welvoDor
         {
             // The first pass uses the annuity value stored before the insurance step.
             // DoInsuranceValueCalcs then runs the totals again with the updated annuity value.
-            CalculationClass1.CalcMoneyTotals(ActApp.ApplicationState.CurrentContact as Contact);
-            CalculationClass1.DoInsuranceValueCalcs(ActApp.ApplicationState.CurrentContact as Contact);
+            CalculationClass1.CalcMoneyTotals(ActApp.ApplicationState.CurrentContact);
+            CalculationClass1.DoInsuranceValueCalcs(ActApp.ApplicationState.CurrentContact);
 
             ActApp.CurrentView.RefreshView();
             System.Windows.Forms.MessageBox.Show("Finished calculations", "welvoDor");
