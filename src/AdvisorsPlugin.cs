@@ -246,8 +246,6 @@ namespace _welvoDor
 
                 if (this.ActApp.CurrentViewName == "Act.UI.IContactDetailView")
                 {
-                    string Source = "";
-
                     CreateWebInfoTab();
                     
                     cStored = ActApp.ApplicationState.CurrentContact;
@@ -260,8 +258,6 @@ namespace _welvoDor
                     // hook the Leave events of the watched fields
                     foreach (Control c in ActApp.Controls)
                     {
-                        Source = c.Name;
-
                         IterateControls(c, false);
                     }
                 }
@@ -733,14 +729,12 @@ namespace _welvoDor
 
             if (ActApp == null) return false;
 
-            ContactFieldDescriptor dt;
-
             try
             {
                 A4Adb = true;
                 try
                 {
-                    dt = ActApp.ActFramework.Contacts.GetContactFieldDescriptor("CUST_ContactsTable1_053316.CUST_1acct10_053323328");
+                    ActApp.ActFramework.Contacts.GetContactFieldDescriptor("CUST_ContactsTable1_053316.CUST_1acct10_053323328");
                 }
                 catch (Exception ex)
                 {
@@ -749,7 +743,7 @@ namespace _welvoDor
                 }
                 try
                 {
-                    dt = ActApp.ActFramework.Contacts.GetContactFieldDescriptor("CUST_ContactsTable1_053316.CUST_1MailAddressLabel_032145593");
+                    ActApp.ActFramework.Contacts.GetContactFieldDescriptor("CUST_ContactsTable1_053316.CUST_1MailAddressLabel_032145593");
                 }
                 catch (Exception ex)
                 {
@@ -758,7 +752,7 @@ namespace _welvoDor
                 }
                 try
                 {
-                    dt = ActApp.ActFramework.Contacts.GetContactFieldDescriptor("CUST_ContactsTable2_043854.CUST_1Policy10Insured_030736410");
+                    ActApp.ActFramework.Contacts.GetContactFieldDescriptor("CUST_ContactsTable2_043854.CUST_1Policy10Insured_030736410");
                 }
                 catch (Exception ex)
                 {
@@ -957,17 +951,11 @@ namespace _welvoDor
             {
                 if (!tabCreated)
                 {
-                    object sURL = 0;
-                    object headers = "";
-                    object postData = "";
-                    object frame = "";
-
                     webForm = new WebInfoTabForm();
                     // create the WebBrowser control that loads the page asynchronously
                     WebBrowser webctl = new System.Windows.Forms.WebBrowser();
 
 
-                    webctl.Parent = webForm.tabWebInfoPage1;
                     webctl.Parent = webForm.tabWebInfoPage1;
 
                     webctl.Visible = true;
@@ -994,9 +982,6 @@ namespace _welvoDor
         #region Event handlers  Fields.FieldChanged
         private void Fields_FieldChanged(string fieldName)
         {
-            DateTime dtBDate, dtBill;
-            string sFieldValue;
-            ContactFieldDescriptor cf;
         }
 
         private void CallMoneyCalcsFromMenu(string sDummy)
@@ -1048,7 +1033,6 @@ namespace _welvoDor
             string sFieldValue = "";
 
             string accName = "";
-            bool bJustWait = false;
 
             int iCindex = -1;
 
@@ -1073,8 +1057,6 @@ namespace _welvoDor
                     for (int i = 0; i < iCount; i++)
                     {
                         ctlTest = NUP.Controls[i];
-                        accName = ctlTest.ToString(); // gives you class
-
                         accName = ctlTest.Text;
                         if (i == 0 && (sControl == "TBL_CONTACT.CUST_SpouseLastName_095746096" || sControl == "TBL_CONTACT.SPOUSENAME"))
                         {
@@ -1086,7 +1068,6 @@ namespace _welvoDor
                         }
                     }
 
-                    sControl = NUP.AccessibleName;
                     sFieldValue = accName;
 
                 }
@@ -1099,8 +1080,6 @@ namespace _welvoDor
              
                 swriter.Write("MyLeave= " + sControl + " \r\n");
 
-                string sDisplayName = "";
-
                 // GetContactFieldDescriptor needs the full table-qualified name, but the switch
                 // below uses only ColumnName. For example, "TBL_CONTACT.BIRTHDATE" gives
                 // "BIRTHDATE".
@@ -1110,7 +1089,6 @@ namespace _welvoDor
                 // The index is -1 for fields that are not in alBDateFields, such as the
                 // spouse-name fields; it is used only by the date cases.
                 iCindex = alBDateFields.IndexOf(cfd);
-                sDisplayName = cfd.DisplayName;
 
                 if (cStored == null)
                 {
@@ -1382,15 +1360,12 @@ namespace _welvoDor
                     case "SPOUSENAME":
                         if (bDateOnly) return;
 
-                        bJustWait = false;
-                    
                         // If a spouse last name already exists, the salutation takes the value
                         // that has just been typed.
                         if (MailingAddressClass1.sLast.GetValue(cStored) != null)
                         {
                             // we have a last name so save the old spousename
                             MailingAddressClass1.sSal.SetValue(cStored, sFieldValue);
-                            bJustWait = true;
                         }
 
                         if (MailingAddressClass1.sLast.GetValue(cStored) == null)
@@ -1408,7 +1383,6 @@ namespace _welvoDor
                                 {
                                     MailingAddressClass1.sSal.SetValue(cStored, sFieldValue);
                                 }
-                                bJustWait = true;
                             }   
                         }
 
@@ -1417,7 +1391,6 @@ namespace _welvoDor
                             // A spouse last name already there is kept.
                             if (MailingAddressClass1.sLast.GetValue(cStored) == null) MailingAddressClass1.sLast.SetValue(cStored, cStored.LastName);
                             if (MailingAddressClass1.sSal.GetValue(cStored) == null)  MailingAddressClass1.sSal.SetValue(cStored, sFieldValue);
-                            bJustWait = true;
                         }
 
                         // Blanking the spouse name clears all derived spouse fields. This runs
@@ -1427,7 +1400,6 @@ namespace _welvoDor
                             MailingAddressClass1.sLast.SetValue(cStored, string.Empty);
                             MailingAddressClass1.sMiddle.SetValue(cStored, string.Empty);
                             MailingAddressClass1.sSal.SetValue(cStored, string.Empty);
-                            bJustWait = true;
                         }
 
                         break;
@@ -1470,10 +1442,7 @@ namespace _welvoDor
             // BeforeLogoff clears bLoaded before it calls this method.
             if (!bLoaded && !bKill) return;
 
-            string accName = "";
-
             IEnumerator iTor = CtlArray.GetEnumerator();
-            int iCount = CtlArray.Count;
 
             while (iTor.MoveNext())
             {
@@ -1484,9 +1453,6 @@ namespace _welvoDor
                     // remove the event handler for Leave events
                     if (bKill) unUpTest.Leave -= new System.EventHandler(MyTextLeave);
                     else MyTextLeave(unUpTest, null);
-
-                    accName = unUpTest.AccessibleName;
-                    accName = unUpTest.Text;
                 }
                 catch (Exception ex)
                 {
@@ -1501,14 +1467,10 @@ namespace _welvoDor
                 CtlArray.Clear();
 
                 int iL = webForm.tabWebInfoPage1.Controls.Count;
-                iCount = 0;
 
                 for (int i = 0; i < iL; i++)
                 {
                     // remove the WebBrowser control that loads the page asynchronously
-                    accName = webForm.tabWebInfoPage1.Controls[i].Name;
-                    accName = webForm.tabWebInfoPage1.Controls[i].Text;
-
                     WebBrowser webctl = webForm.tabWebInfoPage1.Controls[i] as WebBrowser;
                     try
                     {
@@ -1538,20 +1500,6 @@ namespace _welvoDor
             // Get the control type
             string strControlType = "";
 
-            // Get the control name
-            string strControlName = "";
-
-            int id = 0;
-            int iCounter = 0;
-            int iCmp = 0;
-
-            // possible controls we are interested in
-            ComboBox cb = null;
-            RadioButton rb1 = null;
-            RadioButton rb2 = null;
-            ListBox li = null;
-            MenuItem mi = null;
-            Button bcv = null;
             UserControl uc = null;
 
             // Iterate through the controls
@@ -1566,7 +1514,6 @@ namespace _welvoDor
                 if (strControlType == "Act.UI.PickList.NuPicklistControl")
                 {
                     string myAccName = "";
-                    TextBox tb = null;
 
                     try
                     {
@@ -1589,13 +1536,8 @@ namespace _welvoDor
 
                         }
 
-                        string targField;
-                        string sVal;
                         foreach (System.Reflection.PropertyInfo membr in memberInfos2)
                         {
-                            targField = membr.Name;
-                            sVal = myAccName.ToString();
-
                             if (myAccName.Length > 0)
                             {
                                 if (myAccName == sTargetField1 || myAccName == sTargetField2 || myAccName == sTargetField3

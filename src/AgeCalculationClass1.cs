@@ -159,7 +159,6 @@ namespace _welvoDor
             int ContactBdateMonth = contactBDate.Month;
             ContactFieldDescriptor curFld = null;
             ContactFieldDescriptor BirthdateAbrev = null;
-            DateTimeFormatInfo dtInfo = new CultureInfo("en-US", false).DateTimeFormat;
             string strRetDateMonthAbrev = contactBDate.ToString("m");
 
             if (iWhichFld == 1)
@@ -204,7 +203,7 @@ namespace _welvoDor
                 {
                 // Birth month text is written only while the field is empty, so a value already
                 // entered is kept. The "m" format gives month and day in the thread's current
-                // culture; the en-US dtInfo is not used.
+                // culture.
                 if (BirthdateAbrev.GetValue(curContact) == null)
                     BirthdateAbrev.SetValue(curContact, strRetDateMonthAbrev);
                 }
@@ -269,7 +268,6 @@ namespace _welvoDor
         public static void SetCurrentAgeBlank(Act.Framework.Contacts.Contact cContact, int iAgeIndex)
             {
             ContactFieldDescriptor curFld = (ContactFieldDescriptor)AgeCalculationClass1.alAgeFields[iAgeIndex];
-            DateTime dtReferenceDate = System.DateTime.MinValue;
             // Sets the age to null, where BlankCurrentAge writes an empty string.
             curFld.SetValue(cContact, null);
             }

@@ -207,7 +207,6 @@ namespace _welvoDor
 
             // crAsset and crLiab are static, so they are reset so nothing carries over to the next
             // contact.
-            decNW = new decimal(0);
             crAsset = new decimal(0);
             crLiab = new decimal(0);
 

@@ -349,15 +349,13 @@ namespace _welvoDor
             string[] sArrSSN = {"Child1SSN", "Child2SSN", "Child3SSN", "Child4SSN", "Child5SSN", "Child6SSN", "SSN Contact", "SSN Spouse"};
 
             ContactFieldDescriptor[] cfdArrRetValue = null;
-            string sField;
 
             // account page
             if (!bFound)
             {
                 foreach (string s in sArrActAcct)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrActAcct);
                         bFound = true;
@@ -368,8 +366,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrActBook)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrActBook);
                         bFound = true;
@@ -380,8 +377,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrActDesc)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrActDesc);
                         bFound = true;
@@ -392,8 +388,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrActWeb)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrActWeb);
                         bFound = true;
@@ -404,8 +399,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrActType)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrActType);
                         bFound = true;
@@ -416,8 +410,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrNotes)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrNotes);
                         bFound = true;
@@ -430,8 +423,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrLoanAmt)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrLoanAmt);
                         bFound = true;
@@ -442,8 +434,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrLoanBal)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrLoanBal);
                         bFound = true;
@@ -454,8 +445,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrLoanDate)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrLoanDate);
                         bFound = true;
@@ -466,8 +456,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrLoanDesc)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrLoanDesc);
                         bFound = true;
@@ -478,8 +467,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrLoanInt)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrLoanInt);
                         bFound = true;
@@ -490,8 +478,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrLoanNote)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrLoanNote);
                         bFound = true;
@@ -502,8 +489,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrLoanPmt)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrLoanPmt);
                         bFound = true;
@@ -514,8 +500,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrLoanType)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrLoanType);
                         bFound = true;
@@ -529,8 +514,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrPolicyNum)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrPolicyNum);
                         bFound = true;
@@ -541,8 +525,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrPolicy)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrPolicy);
                         bFound = true;
@@ -553,8 +536,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrPolicyCo)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrPolicyCo);
                         bFound = true;
@@ -565,8 +547,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrPolicyDate)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrPolicyDate);
                         bFound = true;
@@ -577,8 +558,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrPolicyIns)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrPolicyIns);
                         bFound = true;
@@ -589,8 +569,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrPolicyNote)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrPolicyNote);
                         bFound = true;
@@ -601,8 +580,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrPolicyAmt)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrPolicyAmt);
                         bFound = true;
@@ -613,8 +591,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrPolicyCV)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrPolicyCV);
                         bFound = true;
@@ -625,8 +602,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrPolicyPrem)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrPolicyPrem);
                         bFound = true;
@@ -637,8 +613,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrPolicyType)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrPolicyType);
                         bFound = true;
@@ -649,8 +624,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrPolicyUDa)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrPolicyUDa);
                         bFound = true;
@@ -661,8 +635,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrPolicyUDb)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrPolicyUDb);
                         bFound = true;
@@ -673,8 +646,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrPolicyUDc)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrPolicyUDc);
                         bFound = true;
@@ -687,8 +659,7 @@ namespace _welvoDor
             {
                 foreach (string s in sArrSSN)
                 {
-                    sField = s;
-                    if (cfdField.DisplayName == sField)
+                    if (cfdField.DisplayName == s)
                     {
                         cfdArrRetValue = GetFieldCollection(ActApp, cfdField, sArrSSN);
                         bFound = true;
