@@ -70,7 +70,7 @@ namespace _welvoDor
         System.Collections.ArrayList alChangeFields = new System.Collections.ArrayList();
         System.Collections.ArrayList alPlcyCalcFields = new System.Collections.ArrayList();
         System.Collections.ArrayList alAssetLiabFields = new System.Collections.ArrayList();
-        System.Collections.ArrayList alPclyClearFields = new System.Collections.ArrayList();
+        System.Collections.ArrayList alPlcyClearFields = new System.Collections.ArrayList();
         System.Collections.ArrayList alBDateFields = new System.Collections.ArrayList();
         System.Collections.ArrayList alAddressFields = new System.Collections.ArrayList();
 
@@ -292,7 +292,7 @@ namespace _welvoDor
             {
                 // A new layout creates new controls, so the preferred-address buttons and the
                 // watched fields have to be hooked again.
-                GetFirstControl();
+                HookAddressButtons();
 
                 ActApp_ViewLoaded(null, null);
 
@@ -345,9 +345,9 @@ namespace _welvoDor
             if (A4Adb)
             {
                 // fields needed to caculate financial totals
-                alPclyClearFields = ClearPolicyRecordClass1.GetPolicyFields(ActApp);
+                alPlcyClearFields = ClearPolicyRecordClass1.GetPolicyFields(ActApp);
                 //fields needed to caculate posting fields
-                alChangeFields.AddRange(alPclyClearFields);
+                alChangeFields.AddRange(alPlcyClearFields);
                 alPlcyCalcFields = CalculationClass1.GetPolicyCVFields(ActApp);
                 //fields needed to calculate policy CV values
                 alChangeFields.AddRange(alPlcyCalcFields);
@@ -375,34 +375,34 @@ namespace _welvoDor
                 AgeCalculationClass1.GetAgeFields(ActApp);
                 MailingAddressClass1.GetTheMailAddressFields(ActApp);
 
-                this.GetFirstControl();
+                this.HookAddressButtons();
             }
         }
 
         /// <summary>
         /// Hooks the preferred-address radio buttons anywhere under the main window, at any depth.
         /// </summary>
-        private void GetFirstControl()
+        private void HookAddressButtons()
         {
             System.Windows.Forms.Control ctl0;
-            Control.ControlCollection blah1 = ActApp.Controls;
-            System.Collections.IEnumerator iTor0 = blah1.GetEnumerator();
+            Control.ControlCollection controls = ActApp.Controls;
+            System.Collections.IEnumerator iTor0 = controls.GetEnumerator();
 
             iTor0.Reset();
             while (iTor0.MoveNext())
             {
                 ctl0 = iTor0.Current as Control;
-                GetTheControl(ctl0);
+                HookAddressButtonsUnder(ctl0);
             }
         }
 
         //go deeper until we find the control
-        private void GetTheControl(Control c)
+        private void HookAddressButtonsUnder(Control c)
         {
-            Control.ControlCollection blah1 = c.Controls;
-            if (blah1.Count > 0)
+            Control.ControlCollection controls = c.Controls;
+            if (controls.Count > 0)
             {
-                System.Collections.IEnumerator iTor0 = blah1.GetEnumerator();
+                System.Collections.IEnumerator iTor0 = controls.GetEnumerator();
 
                 iTor0.Reset();
                 while (iTor0.MoveNext())
@@ -436,7 +436,7 @@ namespace _welvoDor
                             continue;
                     }
 
-                    GetTheControl(ctl0); //recursion fun
+                    HookAddressButtonsUnder(ctl0); //recursion fun
                 }
             }
         }
@@ -1446,13 +1446,13 @@ namespace _welvoDor
 
             while (iTor.MoveNext())
             {
-                UserControl unUpTest = iTor.Current as UserControl;
+                UserControl fieldControl = iTor.Current as UserControl;
 
                 try
                 {
                     // remove the event handler for Leave events
-                    if (bKill) unUpTest.Leave -= new System.EventHandler(MyTextLeave);
-                    else MyTextLeave(unUpTest, null);
+                    if (bKill) fieldControl.Leave -= new System.EventHandler(MyTextLeave);
+                    else MyTextLeave(fieldControl, null);
                 }
                 catch (Exception ex)
                 {
@@ -1503,11 +1503,11 @@ namespace _welvoDor
             UserControl uc = null;
 
             // Iterate through the controls
-            foreach (Control myparent in parent.Controls)
+            foreach (Control child in parent.Controls)
             {
                 // Part 1: Setting up the event listeners.
                 // Determine which control type.
-                strControlType = myparent.GetType().ToString();
+                strControlType = child.GetType().ToString();
 
                 // The type is matched by its full name string, because this picklist type is not
                 // referenced directly.
@@ -1517,26 +1517,26 @@ namespace _welvoDor
 
                     try
                     {
-                        Type viewType = myparent.GetType();
+                        Type viewType = child.GetType();
 
                         // iterate over the list
-                        System.Reflection.PropertyInfo[] memberInfos2 = viewType.GetProperties();
+                        System.Reflection.PropertyInfo[] properties = viewType.GetProperties();
 
                         myAccName = "";
-                        foreach (System.Reflection.PropertyInfo membr in memberInfos2)
+                        foreach (System.Reflection.PropertyInfo membr in properties)
                         {
                             // The bound field name is read by reflection from a string property
                             // named FieldName. A control without that property keeps an empty name
                             // and is ignored.
                             if (membr.Name == "FieldName" && membr.PropertyType == typeof(string))
                             {
-                                myAccName = GetPropertyValue(membr.Name, myparent); // found it so move along
+                                myAccName = GetPropertyValue(membr.Name, child); // found it so move along
                                 break;
                             }
 
                         }
 
-                        foreach (System.Reflection.PropertyInfo membr in memberInfos2)
+                        foreach (System.Reflection.PropertyInfo membr in properties)
                         {
                             if (myAccName.Length > 0)
                             {
@@ -1545,7 +1545,7 @@ namespace _welvoDor
                                      || myAccName == sTargetField7 || myAccName == sTargetField8 || myAccName == sTargetField9
                                      || myAccName == sTargetField10)
                                 {
-                                    uc = myparent as UserControl;
+                                    uc = child as UserControl;
                                     // Detach, then attach, so re-running on the same control
                                     // leaves exactly one handler.
                                     uc.Leave -= new System.EventHandler(this.MyTextLeave);
@@ -1565,9 +1565,9 @@ namespace _welvoDor
 
                 }
 
-                if (myparent.Controls.Count > 0)
+                if (child.Controls.Count > 0)
                 {
-                    IterateControls(myparent, bDialog);
+                    IterateControls(child, bDialog);
                 }
             }
 

@@ -55,7 +55,7 @@ namespace _welvoDor
         public static ArrayList GetPolicyFields(ActApplication ActApp)
         {
             int iCountFields = 0;
-            ArrayList cfd1 = new ArrayList();
+            ArrayList alNoteFields = new ArrayList();
             // Any name that cannot be resolved is dropped without a gap, so the returned list can
             // be shorter than ten and its positions then no longer line up with policy numbers.
             foreach (string sNoteField in sPolicyNote)
@@ -64,7 +64,7 @@ namespace _welvoDor
                 {
                     // The second argument asks the lookup to accept the name in its
                     // table-qualified form, matching the "table.field" strings used here.
-                    cfd1.Add(ActApp.ActFramework.Contacts.GetContactFieldDescriptor(sNoteField, true));
+                    alNoteFields.Add(ActApp.ActFramework.Contacts.GetContactFieldDescriptor(sNoteField, true));
                 }
                 catch {}
             }
@@ -318,7 +318,7 @@ namespace _welvoDor
             
             // Only the list of first fields is returned; the full per-policy arrays are reached
             // through the static fields.
-            return cfd1;
+            return alNoteFields;
         }
 
         /// <summary>

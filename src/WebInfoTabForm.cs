@@ -18,7 +18,7 @@ namespace _welvoDor
 		/// <summary>
 		/// Never created or added to a control here; it stays null until outside code assigns it.
 		/// </summary>
-		public System.Windows.Forms.WebBrowser axWebBrowser1;
+		public System.Windows.Forms.WebBrowser webBrowser1;
 		private System.ComponentModel.Container components = null;
 
 		public WebInfoTabForm()
