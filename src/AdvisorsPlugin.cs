@@ -23,7 +23,7 @@ namespace _welvoDor
         // Store command bar control as member variable, so we can remove it.
         private CommandBarControl Command;
 
-        // load sequence 1
+        // recalculates the ages once a new contact has loaded
         private Timer Clock;
 
         private bool A4Adb = true;
@@ -98,7 +98,7 @@ namespace _welvoDor
             actApp.BeforeLogoff += new System.EventHandler(actApp_BeforeLogoff);
             // trap change of contact for universal contact view
             ActApp.CurrentContactChanged += new System.EventHandler(ActApp_CurrentContactChanged);
-            // init timer for load sequence 1
+            // init the timer that recalculates the ages
             Clock = new System.Windows.Forms.Timer();
             Clock.Interval = 2000;
             Clock.Tick += new System.EventHandler(Timer_Tick);
@@ -164,7 +164,7 @@ namespace _welvoDor
         }
 
         /// <summary>
-        /// Load sequence 1: this runs once, 2000 ms after the last contact change, when the record
+        /// This runs once, 2000 ms after the last contact change, when the record
         /// is fully loaded. It recalculates the date fields for the new contact.
         /// </summary>
         public void Timer_Tick(object sender, EventArgs eArgs)
@@ -1505,7 +1505,7 @@ namespace _welvoDor
             // Iterate through the controls
             foreach (Control child in parent.Controls)
             {
-                // Part 1: Setting up the event listeners.
+                // Setting up the event listeners.
                 // Determine which control type.
                 strControlType = child.GetType().ToString();
 
