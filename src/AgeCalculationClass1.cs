@@ -159,7 +159,7 @@ namespace _welvoDor
             int ContactBdateMonth = contactBDate.Month;
             ContactFieldDescriptor curFld = null;
             ContactFieldDescriptor BirthdateAbrev = null;
-            string strRetDateMonthAbrev = contactBDate.ToString("m");
+            string strBirthMonthAbrev = contactBDate.ToString("m");
 
             if (iWhichFld == 1)
                 {
@@ -205,7 +205,7 @@ namespace _welvoDor
                 // entered is kept. The "m" format gives month and day in the thread's current
                 // culture.
                 if (BirthdateAbrev.GetValue(curContact) == null)
-                    BirthdateAbrev.SetValue(curContact, strRetDateMonthAbrev);
+                    BirthdateAbrev.SetValue(curContact, strBirthMonthAbrev);
                 }
             catch{}
      	}

@@ -322,10 +322,10 @@ namespace _welvoDor
         }
 
         /// <summary>
-        /// Meant to be called after a policy field changes; iFieldDesc is the policy number 1 to
-        /// 10. Nothing happens unless the passed field now reads null on the current contact.
+        /// Meant to be called after a policy field changes; iPolicyNumber runs from 1 to 10.
+        /// Nothing happens unless the passed field now reads null on the current contact.
         /// </summary>
-        public static void ClearEm(ContactFieldDescriptor cfdPassedField, int iFieldDesc, ActApplication ActApp)
+        public static void ClearEm(ContactFieldDescriptor cfdPassedField, int iPolicyNumber, ActApplication ActApp)
         {
             //if deleted the policy number, ask if they want to delete the whole record for good and if they say yes, delete all the fields in this record
             if (cfdPassedField.GetValue(ActApp.ApplicationState.CurrentContact) == null)
@@ -337,7 +337,7 @@ namespace _welvoDor
                 ContactFieldDescriptor[] cfd = new ContactFieldDescriptor[13];
                 //populate the cfd array with the fields of the passed index
 
-                switch (iFieldDesc)
+                switch (iPolicyNumber)
                 {
                     case 1:
                         cfd = cfdPolFlds1;

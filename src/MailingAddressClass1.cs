@@ -414,8 +414,8 @@ namespace _welvoDor
 		/// </summary>
 		static public void GetTheMailAddressFields(ActApplication ActApp)
 		{
-			bool pass = true;
-			bool pass1 = true;
+			bool bNoMailUpdate = true;
+			bool bNoMailName = true;
 
 			try
 			{
@@ -462,20 +462,20 @@ namespace _welvoDor
 				if(cs[i].DisplayName == "1MailName")
 				{
 					alMAddress.Add(cs[i]);
-					pass1 = false;
+					bNoMailName = false;
 				}
 				if(cs[i].DisplayName == "1MailUpdate")
 				{
 					cfdPrefUpdate = cs[i];
-					pass = false;
+					bNoMailUpdate = false;
 				}
 			}
 
-			if(pass1)
+			if(bNoMailName)
 			{
 				MessageBox.Show("Contact field 1MailName is not added to the database or is named incorrectly.  The program will experience errors until corrected.");
 			}
-			if(pass)
+			if(bNoMailUpdate)
 			{
 				MessageBox.Show("Contact field 1MailUpdate is not added to the database or is named incorrectly.  The program will experience errors until corrected.");
 			}
