@@ -164,8 +164,8 @@ namespace _welvoDor
         }
 
         /// <summary>
-        /// This runs once, 2000 ms after the last contact change, when the record
-        /// is fully loaded. It recalculates the date fields for the new contact.
+        /// This runs once, 2000 ms after the last contact change, when the record is fully loaded.
+        /// It recalculates the date fields for the new contact.
         /// </summary>
         public void Timer_Tick(object sender, EventArgs eArgs)
         {
